@@ -55,15 +55,17 @@ namespace UnityEngine {
 			Send ("Update", null);
 			Physics.Triggers ();
 			foreach (Coroutine c in Coroutine.running.ToList ()) {
-				if (!c.owner.gameObject.activeInHierarchy || !GameObject.level.Contains (c.owner.gameObject) || (c.ready && !c.Step ())) {
+				if (!c.owner.gameObject.activeInHierarchy || (c.ready && !c.Step ())) {
 					Coroutine.running.Remove (c);
 				}
 			}
-			GameObject.level.RemoveAll (g => g.Within (p => p.destroyed));
 			int next = Application.nextLevel;
+			foreach (GameObject g in GameObject.level) {
+				g.destroyed |= next >= 0 && !g.Within (p => p.kept);
+			}
+			GameObject.level.RemoveAll (g => g.Within (p => p.destroyed));
 			if (next >= 0) {
 				Application.nextLevel = -1;
-				GameObject.level.RemoveAll (g => !g.Within (p => p.kept));
 				Application.loadedLevel = next;
 				loading = true;
 				levels[next] ();
