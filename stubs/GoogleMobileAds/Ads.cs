@@ -19,7 +19,7 @@ namespace GoogleMobileAds.Api {
 
 	public class AdRequest {
 		public const string TestDeviceSimulator = "SIMULATOR";
-		public readonly List<string> testDevices;
+		readonly List<string> testDevices;
 
 		AdRequest (List<string> testDevices) {
 			this.testDevices = testDevices;
