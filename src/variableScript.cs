@@ -51,15 +51,17 @@ public class variableScript : MonoBehaviour {
 			// being deserialized.
 			bf.Binder = new prefsDataBinder ();
 			System.IO.FileStream tempFile = System.IO.File.Open (Application.persistentDataPath + "/gameInfo.dat", System.IO.FileMode.Open);
+			try {
+				prefsData tempData = (prefsData)bf.Deserialize (tempFile);
 
-			prefsData tempData = (prefsData)bf.Deserialize (tempFile);
-
-			hi_score = tempData.hi_score;
-			isMuted = tempData.sound;
-			DayNight = tempData.DayNight;
-			musicIsMuted = tempData.musicIsMuted;
-
-			tempFile.Close ();
+				hi_score = tempData.hi_score;
+				isMuted = tempData.sound;
+				DayNight = tempData.DayNight;
+				musicIsMuted = tempData.musicIsMuted;
+			} finally {
+				// Closed even when the file is refused, so the next save can replace it.
+				tempFile.Close ();
+			}
 		}
 	}
 

@@ -101,9 +101,12 @@ public class JobTests {
 		using (FileStream file = File.Create (SaveFile)) {
 			new BinaryFormatter ().Serialize (file, new notPrefsData ());
 		}
-		Menu ();
+		resizeEverything menu = Menu ();
 		Assert.Equal (0, variableScript.hi_score);
 		Assert.Contains ("SerializationException: Unexpected type in save data: notPrefsData", log.ToString ());
+		menu.Exit ();
+		Frames (2);
+		Assert.True (Host.quit);
 	}
 
 	[Fact]
