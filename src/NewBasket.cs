@@ -155,10 +155,11 @@ public class NewBasket : MonoBehaviour {
 				
 				break;
 			}
-			// Each new basket animates 0.01 faster. The field is static, so the increase carries
-			// over scene reloads; after 100 baskets the speed is 2.0.
+			// Each new basket animates 0.01 faster, a reversed one (speed -1 above) still in reverse. The
+			// field is static, so the increase carries over scene reloads; after 100 baskets the speed is 2.0.
 			animatorSpeed+=0.01f;
-			variableScript.newbasket.transform.FindChild("tokri").gameObject.GetComponent<Animator>().speed= animatorSpeed;
+			Animator tokriAnimator = variableScript.newbasket.transform.FindChild("tokri").gameObject.GetComponent<Animator>();
+			tokriAnimator.speed= tokriAnimator.speed < 0 ? -animatorSpeed : animatorSpeed;
 			prevState = random6;
 
 			created = true;

@@ -418,7 +418,7 @@ public class JobTests {
 		Assert.Contains ("interstitial YOUR_AD_UNIT_ID requested, test devices SIMULATOR, YOUR_TEST_DEVICE_ID_1", log.ToString ());
 	}
 
-	/// <summary>Each random state after each previous state: x by the table, 8 up, 3 forward, 0.01 faster, one per entry.</summary>
+	/// <summary>Each random state after each previous state: x by the table, 8 up, 3 forward, 0.01 faster (reversed after 2, 2 and 3, 3), one per entry.</summary>
 	[Fact]
 	public void NewBasketPlacementForEveryStateAndPreviousState () {
 		Game ();
@@ -445,7 +445,7 @@ public class JobTests {
 			Assert.InRange (n.x, Math.Min (min, max) - 1e-4f, Math.Max (min, max) + 1e-4f);
 			Assert.Equal (p.y + 8, n.y, 3);
 			Assert.Equal (p.z + 3, n.z, 3);
-			Assert.Equal (1.01f + 0.01f * (i + 1), animator.speed, 3);
+			Assert.Equal ((state >= 2 && state == previous ? -1 : 1) * (1.01f + 0.01f * (i + 1)), animator.speed, 3);
 			seen[state, previous] = true;
 			previous = state;
 		}
