@@ -24,8 +24,8 @@ public class NewBasket : MonoBehaviour {
 			prevPos = variableScript.newbasket.transform.position;
 			// The integer range excludes 4, so the result is 0 to 3. It picks the animation state;
 			// prevState, the previous pick, picks the x range.
-			int random6 = Random.Range(0,4);
-			switch(random6){
+			int state = Random.Range(0,4);
+			switch(state){
 			case 0:
 				switch(prevState){
 				case 0:
@@ -160,7 +160,7 @@ public class NewBasket : MonoBehaviour {
 			animatorSpeed+=0.01f;
 			Animator tokriAnimator = variableScript.newbasket.transform.FindChild("tokri").gameObject.GetComponent<Animator>();
 			tokriAnimator.speed= tokriAnimator.speed < 0 ? -animatorSpeed : animatorSpeed;
-			prevState = random6;
+			prevState = state;
 
 			created = true;
 		}
