@@ -49,16 +49,13 @@ public class CameraFollow : MonoBehaviour {
 		
 		// Scales the field of view by 0.5625 / current aspect, so narrower screens see the same
 		// width as 9:16. On a 0.5 aspect screen the view grows by 1.125.
-		float offset = (origAspect / aspect)*this.camera.fieldOfView;
-		this.camera.fieldOfView = offset;
+		this.camera.fieldOfView = (origAspect / aspect)*this.camera.fieldOfView;
 		
 		foreach(Text text in texts)
 		{
 			// Font sizes are designed for a 200-pixel-wide screen. Size 10 on a 720-wide screen
 			// becomes round(10 * 720 / 200) = 36.
-			float temp = Mathf.Round(text.fontSize * orgWidth / origWidth);
-			int text1 = (int)temp;
-			text.fontSize = text1;
+			text.fontSize = (int)Mathf.Round(text.fontSize * orgWidth / origWidth);
 		}
 
 		newPos = transform.position;

@@ -31,16 +31,12 @@ public class resizeEverything : MonoBehaviour {
 		float aspect = width/height;
 		// Scales the vertical field of view by the design aspect over the actual one; at 0.5625
 		// design and 0.75 actual, 60 degrees becomes 45.
-		float fov = origAspect/aspect*this.camera.fieldOfView;
-
-		this.camera.fieldOfView = fov;
+		this.camera.fieldOfView = origAspect/aspect*this.camera.fieldOfView;
 		foreach(Text t in texts)
 		{
 			// Scales font size by screen width against a 200-unit design width; a 14-point text on
 			// a 400-wide screen becomes 28.
-			float fontSize = Mathf.Round(t.fontSize * width/origWidth);
-			int nFontSize = (int)fontSize;
-			t.fontSize = nFontSize;
+			t.fontSize = (int)Mathf.Round(t.fontSize * width/origWidth);
 		}
 		// Panels are hidden after the text scan, because FindObjectsOfType only returns active
 		// objects and would skip their texts.
@@ -51,9 +47,7 @@ public class resizeEverything : MonoBehaviour {
 	void Start()
 	{
 
-		TimeSpan time = DateTime.Now.TimeOfDay;
-
-		float hour = time.Hours;
+		float hour = DateTime.Now.TimeOfDay.Hours;
 
 
 
