@@ -165,7 +165,7 @@ public class Movement : MonoBehaviour
     {
         string adUnitId = "YOUR_AD_UNIT_ID";
         interstitial = new InterstitialAd(adUnitId);
-        AdRequest request = new AdRequest.Builder().AddTestDevice("SIMULATOR")  // Simulator.
+        AdRequest request = new AdRequest.Builder().AddTestDevice(AdRequest.TestDeviceSimulator)
                 .AddTestDevice("YOUR_TEST_DEVICE_ID_1")
                 .AddTestDevice("YOUR_TEST_DEVICE_ID_2")
                 .AddTestDevice("0123456789ABCDEF")
