@@ -75,7 +75,7 @@ public class JobTests {
 	string SaveFile { get { return Application.persistentDataPath + "/gameInfo.dat"; } }
 
 	[Fact]
-	public void M1_SavedStateComesBackOnTheNextStart () {
+	public void SavedStateComesBackOnTheNextStart () {
 		Menu ();
 		variableScript.hi_score = 7;
 		variableScript.isMuted = variableScript.musicIsMuted = true;
@@ -97,7 +97,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M1_TheBinderRefusesAFileNamingAnotherType () {
+	public void TheBinderRefusesAFileNamingAnotherType () {
 		using (FileStream file = File.Create (SaveFile)) {
 			new BinaryFormatter ().Serialize (file, new notPrefsData ());
 		}
@@ -110,7 +110,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M1_TheStateObjectSurvivesLoadsAndASecondCopyDestroysItself () {
+	public void TheStateObjectSurvivesLoadsAndASecondCopyDestroysItself () {
 		Menu ();
 		variableScript first = variableScript.variables;
 		Menu ().StartGame ();
@@ -119,7 +119,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M2_MenuScreenScalesAndShowsTheSavedState () {
+	public void MenuScreenScalesAndShowsTheSavedState () {
 		Screen.width = 600;
 		Screen.height = 800;
 		variableScript.hi_score = 5;
@@ -137,7 +137,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M2_SavedMutesShowOnTheTogglesAndNoSkyWithoutDayNight () {
+	public void SavedMutesShowOnTheTogglesAndNoSkyWithoutDayNight () {
 		variableScript.isMuted = variableScript.musicIsMuted = true;
 		variableScript.DayNight = false;
 		Menu ();
@@ -149,7 +149,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M3_StartGameLoadsTheGame () {
+	public void StartGameLoadsTheGame () {
 		Menu ().StartGame ();
 		Frames (1);
 		Assert.Equal (1, Application.loadedLevel);
@@ -157,7 +157,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M4_MuteTurnsAllSoundOffAndBackOn () {
+	public void MuteTurnsAllSoundOffAndBackOn () {
 		resizeEverything menu = Menu ();
 		menu.Mute ();
 		Assert.True (AudioListener.pause && variableScript.isMuted);
@@ -170,7 +170,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M5_MuteMusicStopsAndStartsTheMusicButNotWhileMuted () {
+	public void MuteMusicStopsAndStartsTheMusicButNotWhileMuted () {
 		resizeEverything menu = Menu ();
 		menu.MuteMusic ();
 		Assert.False (menu.bgaudio.isPlaying || menu.muteMusic.isOn);
@@ -183,7 +183,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M6_DayNightModeFlipsAndReloadsTheMenu () {
+	public void DayNightModeFlipsAndReloadsTheMenu () {
 		Menu ().DayNightMode ();
 		Frames (2);
 		Assert.False (variableScript.DayNight);
@@ -195,7 +195,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M7_InfoAndSettingsPanelsShowAndHide () {
+	public void InfoAndSettingsPanelsShowAndHide () {
 		resizeEverything menu = Menu ();
 		menu.ShowInfo ();
 		menu.ShowSet ();
@@ -207,7 +207,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M8_ExitSavesThenQuitsAfterTheFirstQuitIsCancelled () {
+	public void ExitSavesThenQuitsAfterTheFirstQuitIsCancelled () {
 		variableScript.hi_score = 3;
 		Menu ().Exit ();
 		Assert.True (File.Exists (SaveFile));
@@ -219,7 +219,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G1_LevelStartPlacesTheEggAboveTheFirstBaskets () {
+	public void LevelStartPlacesTheEggAboveTheFirstBaskets () {
 		Screen.width = 600;
 		Screen.height = 800;
 		Menu ().StartGame ();
@@ -240,7 +240,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G2_LandingsScoreAndTheHighScoreFollows () {
+	public void LandingsScoreAndTheHighScoreFollows () {
 		Movement egg = Game ();
 		Assert.Equal ("0", Text ("scr_val"));
 		egg.Jump ();
@@ -251,7 +251,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G3_EnteringABasketSpawnsOneBasket () {
+	public void EnteringABasketSpawnsOneBasket () {
 		Menu ().StartGame ();
 		Frames (2);
 		Vector3 newest = Position ("tokri-4");
@@ -264,7 +264,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G4_AJumpOnlyFromABasketWithTheCameraSettled () {
+	public void AJumpOnlyFromABasketWithTheCameraSettled () {
 		Movement egg = Game ();
 		Vector3 start = Position ("anda");
 		CameraFollow.moved = false;
@@ -283,7 +283,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G4_AGroundedEggDriftsToItsBasket () {
+	public void AGroundedEggDriftsToItsBasket () {
 		Game ();
 		Vector3 basket = Position ("tokri-1");
 		Find ("anda").transform.position += new Vector3 (0.5f, 0, 0);
@@ -292,7 +292,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G5_TheCameraStepsUpAfterTheEgg () {
+	public void TheCameraStepsUpAfterTheEgg () {
 		Game ().Jump ();
 		Frames (20);
 		Assert.False (CameraFollow.moved);
@@ -301,7 +301,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G5_CameraThresholdsAndTheCleanUpBelow () {
+	public void CameraThresholdsAndTheCleanUpBelow () {
 		Game ();
 		Find ("tokri-3").transform.position = new Vector3 (0, -32.1f, 0);
 		Find ("tokri-4").transform.position = new Vector3 (0, -31.9f, 0);
@@ -326,7 +326,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G6_AFallCostsALifeAndTheEggComesBack () {
+	public void AFallCostsALifeAndTheEggComesBack () {
 		Game ();
 		int baskets = GameObject.FindGameObjectsWithTag ("tokri-parent").Length;
 		Fall ();
@@ -339,7 +339,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G7_TheLastLifeEndsTheGame () {
+	public void TheLastLifeEndsTheGame () {
 		Game ();
 		for (int i = 0; i < 12; i++) {
 			Fall ();
@@ -354,7 +354,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G8_PauseAndResume () {
+	public void PauseAndResume () {
 		Movement egg = Game ();
 		foreach (Action pause in new Action[] { egg.pause, () => Host.Press (KeyCode.Escape), () => Host.Send ("OnApplicationFocus", false) }) {
 			pause ();
@@ -377,7 +377,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G9_RetryAndExitToMainRestoreSound () {
+	public void RetryAndExitToMainRestoreSound () {
 		Movement egg = Game ();
 		egg.pause ();
 		egg.Retry ();
@@ -390,7 +390,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G10_ExitSavesThenQuits () {
+	public void ExitSavesThenQuits () {
 		Game ().Exit ();
 		Assert.True (File.Exists (SaveFile));
 		Frames (2);
@@ -398,7 +398,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G11_CloudsAdvanceInUnscaledTimeExceptAtNight () {
+	public void CloudsAdvanceInUnscaledTimeExceptAtNight () {
 		Movement egg = Game ();
 		float before = egg.clouds.time;
 		egg.pause ();
@@ -407,13 +407,13 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void A1_TheBannerIsRequestedAtTheBottom () {
+	public void TheBannerIsRequestedAtTheBottom () {
 		Game ();
 		Assert.Contains ("banner YOUR_AD_UNIT_ID SmartBanner at Bottom requested, test devices SIMULATOR, 42036671c69ac000, 06aa83e0003c25e9, 0123456789ABCDEF, 037c61c9422101d7", log.ToString ());
 	}
 
 	[Fact]
-	public void A2_TheInterstitialIsRequestedAtLevelStart () {
+	public void TheInterstitialIsRequestedAtLevelStart () {
 		Game ();
 		Assert.Contains ("interstitial YOUR_AD_UNIT_ID requested, test devices SIMULATOR, YOUR_TEST_DEVICE_ID_1", log.ToString ());
 	}
