@@ -42,10 +42,10 @@ public class CameraFollow : MonoBehaviour {
 		variableScript.newbasket.transform.FindChild("tokri").gameObject.GetComponent<Animator>().Play("2");
 				
 		texts = FindObjectsOfType<Text>();
-		float orgWidth = Screen.width;
-		float orgHeight = Screen.height;
+		float width = Screen.width;
+		float height = Screen.height;
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
-		float aspect = orgWidth / orgHeight;	// current aspect ratio
+		float aspect = width / height;	// current aspect ratio
 		
 		// Scales the field of view by 0.5625 / current aspect, so narrower screens see the same
 		// width as 9:16. On a 0.5 aspect screen the view grows by 1.125.
@@ -55,7 +55,7 @@ public class CameraFollow : MonoBehaviour {
 		{
 			// Font sizes are designed for a 200-pixel-wide screen. Size 10 on a 720-wide screen
 			// becomes round(10 * 720 / 200) = 36.
-			text.fontSize = (int)Mathf.Round(text.fontSize * orgWidth / origWidth);
+			text.fontSize = (int)Mathf.Round(text.fontSize * width / origWidth);
 		}
 
 		newPos = transform.position;
